@@ -1,0 +1,27 @@
+namespace Products_Updater.Properties
+{
+    internal class Resources
+    {
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        internal static global::System.Resources.ResourceManager ResourceManager
+        {
+            get
+            {
+                if (resourceMan == null)
+                {
+                    resourceMan = new global::System.Resources.ResourceManager("Products_Updater.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        internal static global::System.Drawing.Bitmap PKILogo_e
+        {
+            get
+            {
+                return (global::System.Drawing.Bitmap)ResourceManager.GetObject("PKILogo_e");
+            }
+        }
+    }
+}
