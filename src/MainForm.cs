@@ -396,7 +396,7 @@ namespace Products_Updater
 
         private void dgvUpdateList_SelectionChanged(object sender, EventArgs e)
         {
-            if (formLoading == true)
+            if (formLoading == true || dgvUpdateList.SelectedRows.Count == 0)
                 return;
             this.rtbDescription.Clear();
 
