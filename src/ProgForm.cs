@@ -21,6 +21,7 @@ namespace Products_Updater
         }
         private Thread myThread;
         private bool threadStarting = false;
+        private DialogResult threadResult = DialogResult.OK;
 
         public List<myAppInfo> appInfos = new List<myAppInfo>();
 
@@ -119,7 +120,7 @@ namespace Products_Updater
 
                         if (dResult == DialogResult.Abort)
                         {
-                            break;
+                            throw new OperationCanceledException();
                         }
                     }
                 }
@@ -127,7 +128,7 @@ namespace Products_Updater
             }
             catch
             {
-                this.DialogResult = DialogResult.None;
+                threadResult = DialogResult.Abort;
 
             }
             threadStarting = false;
@@ -199,7 +200,7 @@ namespace Products_Updater
             {
                 this.timer1.Stop();
 
-                this.DialogResult = DialogResult.OK;
+                this.DialogResult = threadResult;
                 this.Close();
             }
 

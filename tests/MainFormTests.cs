@@ -77,6 +77,11 @@ namespace Products_Updater.Tests
             Assert.Equal("2.0", File.ReadAllText(Path.Combine(installed, "a.txt")));
             Assert.Equal("1.0", File.ReadAllText(Path.Combine(installed, "a.txt.old")));
             Assert.Equal("help 2.0", File.ReadAllText(Path.Combine(installed, "help", "b.txt")));
+
+            // a download that fails is no success: the main window stays
+            Show("<a><path hash='0'>" + new Uri(Path.Combine(dir, "missing.txt")).AbsoluteUri + "</path></a>");
+            Assert.Empty(Install());
+            Assert.True(form.Visible);
         }
 
         [Fact]
@@ -84,10 +89,12 @@ namespace Products_Updater.Tests
         {
             string installed = Installed("a");
             File.WriteAllText(Path.Combine(installed, "a.txt"), "1.0");
-            Show("<a><path hash='0'>" + Online("a.txt", "2.0") + "</path></a>");
+            string next = Installed("b");
+            Show("<a><path hash='0'>" + Online("a.txt", "2.0") + "</path></a><b>" + PathNode(Online("b.txt", "2.0")) + "</b>");
 
-            Assert.Equal("a.txt downloading error", Install().First());
+            Assert.Equal(new[] { "a.txt downloading error" }, Install(DialogResult.Abort)); // Abort ends the whole install
             Assert.Equal("1.0", File.ReadAllText(Path.Combine(installed, "a.txt")));
+            Assert.False(File.Exists(Path.Combine(next, "b.txt")));
         }
 
         [Fact]
@@ -201,8 +208,8 @@ namespace Products_Updater.Tests
             return owner.Controls.Find(name, true).FirstOrDefault() as T;
         }
 
-        // Clicks Install; each message box that opens meanwhile is closed (it answers Cancel) and its text kept.
-        List<string> Install()
+        // Clicks Install; each message box that opens meanwhile is answered and its text kept.
+        List<string> Install(DialogResult answer = DialogResult.Cancel)
         {
             List<string> texts = new List<string>();
             Click("btnInstall", f =>
@@ -211,7 +218,7 @@ namespace Products_Updater.Tests
                 if (text != null)
                 {
                     texts.Add((string)text.GetValue(f));
-                    f.Close();
+                    f.DialogResult = answer;
                 }
             });
             return texts;
