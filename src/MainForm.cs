@@ -304,6 +304,7 @@ namespace Products_Updater
 
                     dgvUpdateList.Rows[i].Cells["dgSize"].Value = Math.Round(Convert.ToDouble(ai.size) / 1024 / 1024, 2).ToString() + "MB";
                     dgvUpdateList.Rows[i].Cells["dgDescription"].Value = ai.description;
+                    dgvUpdateList.Rows[i].Tag = ai;
                 }
                 formLoading = false;
                 dgvUpdateList_SelectionChanged(null, null);
@@ -376,7 +377,7 @@ namespace Products_Updater
             {
                 if ((bool)dgvUpdateList.Rows[i].Cells["dgUpdate"].Value == true)
                 {
-                    form.appInfos.Add(appInfos[i]);
+                    form.appInfos.Add((myAppInfo)dgvUpdateList.Rows[i].Tag);
                 }
             }
             if (form.appInfos.Count > 0)

@@ -70,13 +70,18 @@ namespace Products_Updater.Tests
         {
             string installed = Installed("a");
             File.WriteAllText(Path.Combine(installed, "a.txt"), "1.0");
-            Show("<a>" + PathNode(Online("a.txt", "2.0")) + PathNode(Online("b.txt", "help 2.0"), "sub='help'") + "</a>");
+            string unticked = Installed("z");
+            Show("<a>" + PathNode(Online("a.txt", "2.0")) + PathNode(Online("b.txt", "help 2.0"), "sub='help'") + "</a><z>" + PathNode(Online("z.txt", "2.0")) + "</z>");
+            DataGridView grid = Find<DataGridView>(form, "dgvUpdateList");
+            grid.Sort(grid.Columns["dgName"], System.ComponentModel.ListSortDirection.Descending);
+            grid.Rows[0].Cells["dgUpdate"].Value = false; // z, now the first row
 
             Assert.Equal(new[] { "Install successfully." }, Install());
             Assert.True(form.IsDisposed); // the progress window ended with OK
             Assert.Equal("2.0", File.ReadAllText(Path.Combine(installed, "a.txt")));
             Assert.Equal("1.0", File.ReadAllText(Path.Combine(installed, "a.txt.old")));
             Assert.Equal("help 2.0", File.ReadAllText(Path.Combine(installed, "help", "b.txt")));
+            Assert.False(File.Exists(Path.Combine(unticked, "z.txt")));
 
             // a download that fails is no success: the main window stays
             Show("<a><path hash='0'>" + new Uri(Path.Combine(dir, "missing.txt")).AbsoluteUri + "</path></a>");
