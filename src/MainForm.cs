@@ -63,7 +63,7 @@ namespace Products_Updater
             {
                 findInstalledPath = (string)rKey.GetValue("path");
                 rKey.Close();
-                if (findInstalledPath[findInstalledPath.Length - 1] != '\\')
+                if (findInstalledPath != null && findInstalledPath[findInstalledPath.Length - 1] != '\\')
                 {
                     findInstalledPath = findInstalledPath + "\\";
                 }
@@ -156,6 +156,7 @@ namespace Products_Updater
                         if (rKey != null)
                         {
                             string installPath = (string)rKey.GetValue("path");
+                            rKey.Close();
                             if (installPath == null)
                             {
                                 continue;
@@ -165,8 +166,6 @@ namespace Products_Updater
                             {
                                 installPath = installPath + @"\";
                             }
-
-                            rKey.Close();
 
                             //add new app info
                             myAppInfo newApp = new myAppInfo();
