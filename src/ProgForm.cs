@@ -43,12 +43,12 @@ namespace Products_Updater
             this.progressBar.Value = 0;
 
             myThread = new Thread(new ThreadStart(InstallingThread));
+            threadStarting = true;
             myThread.Start();
             timer1.Start();
         }
         private void InstallingThread()
         {
-            threadStarting = true;
             try
             {
                 foreach (myAppInfo app in this.appInfos)
@@ -82,8 +82,10 @@ namespace Products_Updater
                                 File.Delete(oldPath);
                             }
 
-                            WebClient myWebClient = new WebClient();
-                            myWebClient.DownloadFile(file.onlinePath, tempPath);
+                            using (WebClient myWebClient = new WebClient())
+                            {
+                                myWebClient.DownloadFile(file.onlinePath, tempPath);
+                            }
 
                             //check temp file
                             if (Program.GetFileHash(tempPath) == file.onlineHash)
