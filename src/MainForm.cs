@@ -94,12 +94,12 @@ namespace Products_Updater
                     p.StartInfo.Arguments = @"delete ssl -i 0.0.0.0:12000";
                     p.Start();
                     p.WaitForExit();
-                    Log("Delete NId SSL configuration completed. " + p.ExitCode.ToString() + "" + " (" + nidToolPath + ")");
+                    Log("Delete NId SSL configuration completed. " + p.ExitCode.ToString() + " (" + nidToolPath + ")");
 
                     p.StartInfo.Arguments = @"set ssl -i 0.0.0.0:12000 -h bc0868c92fbd6f0a85401ae6f2f36d757f14a9cb -g {03627576-8865-413f-870b-27010c1a1916}";
                     p.Start();
                     p.WaitForExit();
-                    Log("Set NId SSL configuration completed. " + p.ExitCode.ToString() + "" + " (" + nidToolPath + ")");
+                    Log("Set NId SSL configuration completed. " + p.ExitCode.ToString() + " (" + nidToolPath + ")");
 
                     p.Dispose();
                 }
